@@ -7,32 +7,21 @@ using UnityEngine;
 /// </summary>
 public static class Example {
 
-    const float Frame = 0.125f;
+    public const float Frame = 0.125f;
+    public static readonly string[] PanelButtons = { "m_redUp", "m_redDown", "m_blueLeft", "m_blueRight", "m_greenCW", "m_greenCCW", "m_purpleAppear", "m_purpleDisappear" };
 
     public static void Main() {
         Debug.Log("== Main menu, device time " + DateTime.Now.ToString("HH:mm"));
         GameCenter.Initialized = true;
         Debug.Log("Game Center: local player signed in");
-        new GameObject("DataLoader").AddComponent<DataLoader>();
-        Manager("GameManager");
-        Manager("MenuManager");
-        Manager("MusicManager");
-
-        GameObject clockObject = Inactive("Clock");
-        clockObject.AddComponent<AudioSource>().Play();
-        Clock clock = clockObject.AddComponent<Clock>();
-        Transform hoursArm = Child(clockObject, "HoursArm");
-        Transform minutesArm = Child(clockObject, "MinutesArm");
-        Transform pendulum = Child(clockObject, "Pendulum");
-        Engine.Wire(clock, "m_hoursArm", hoursArm);
-        Engine.Wire(clock, "m_minutesArm", minutesArm);
-        Engine.Wire(clock, "m_pendulum", pendulum.gameObject);
-        clockObject.SetActive(true);
+        Boot();
+        Clock clock = BuildClock();
+        clock.gameObject.SetActive(true);
         Engine.Frame(Frame);
-        Debug.Log("Clock: hour arm " + hoursArm.localRotation.eulerAngles.z + ", minute arm " + minutesArm.localRotation.eulerAngles.z);
+        Debug.Log("Clock: hour arm " + Arm(clock, "HoursArm") + ", minute arm " + Arm(clock, "MinutesArm"));
         for(int i = 0; i < 4; i++) {
             Engine.Run(0.5f, Frame);
-            Debug.Log("Pendulum at " + pendulum.localRotation.eulerAngles.z.ToString("0.#") + " degrees");
+            Debug.Log("Pendulum at " + Arm(clock, "Pendulum").ToString("0.#") + " degrees");
         }
         GameHUD hud = new GameObject("GameHUD").AddComponent<GameHUD>();
         hud.Pause(true);
@@ -41,110 +30,68 @@ public static class Example {
         Debug.Log("Resumed: clock sound playing " + clock.audio.isPlaying);
 
         Debug.Log("== Level: red enabled, green disabled by the level, blue and purple locked");
-        GameObject configurator = new GameObject("LevelConfigurator");
-        configurator.tag = "LevelConfigurator";
-        FsmVariables level = configurator.AddComponent<PlayMakerFSM>().FsmVariables;
-        level.GetFsmInt("Red").Value = 1;
-        level.GetFsmInt("Blue").Value = 1;
-        level.GetFsmInt("Green").Value = 0;
-        level.GetFsmInt("Purple").Value = 1;
+        Configurator(1, 1, 0, 1);
         DataLoader.Instance.SetBool("RedUnlocked", true);
         DataLoader.Instance.SetBool("GreenUnlocked", true);
-
-        GameObject panel = Inactive("ColorInterface");
-        ColorInterface colorInterface = panel.AddComponent<ColorInterface>();
-        colorInterface.ButtonSound = new AudioClip { name = "click" };
-        colorInterface.ErrorSound = new AudioClip { name = "error" };
-        string[] buttons = { "m_redUp", "m_redDown", "m_blueLeft", "m_blueRight", "m_greenCW", "m_greenCCW", "m_purpleAppear", "m_purpleDisappear" };
-        foreach(string field in buttons) {
-            GameObject button = new GameObject(field);
-            button.transform.parent = panel.transform;
-            button.AddComponent<tk2dSprite>();
-            button.AddComponent<tk2dButton>().messageParameter = field.Substring(2);
-            Child(button, "Patch").gameObject.SetActive(false);
-            Engine.Wire(colorInterface, field, button.GetComponent<tk2dButton>());
-        }
-        panel.SetActive(true);
-        ShowPanel(panel, buttons);
-
-        GameObject block = Manager("ActiveColorableBlock").gameObject;
-        block.name = "RedBlock";
+        ColorInterface panel = BuildPanel();
+        panel.gameObject.SetActive(true);
+        ShowPanel(panel);
+        Manager("ActiveColorableBlock").gameObject.name = "RedBlock";
         Debug.Log("-- The MenuManager shows the panel; a press on red up");
         Playmaker2ScriptGlobals.GlobalVariables.GetFsmGameObject("ColorInterface").Value.SetActive(true);
-        Press(panel.transform.FindChild("m_redUp").GetComponent<tk2dButton>());
+        Press(Button(panel, "m_redUp"));
         Debug.Log("DoneMoves " + Playmaker2ScriptGlobals.GlobalVariables.GetFsmInt("DoneMoves").Value + ", presses of redUp " + DataLoader.Instance.GetInt("redUp", 0));
         Debug.Log("-- A press on locked blue left");
-        Press(panel.transform.FindChild("m_blueLeft").GetComponent<tk2dButton>());
+        Press(Button(panel, "m_blueLeft"));
         Debug.Log("DoneMoves " + Playmaker2ScriptGlobals.GlobalVariables.GetFsmInt("DoneMoves").Value);
         Debug.Log("-- Key C, then Setup() and the next show");
         Engine.PressKey(KeyCode.C);
         Engine.Frame(Frame);
-        colorInterface.Setup();
-        panel.SetActive(false);
-        panel.SetActive(true);
-        ShowPanel(panel, buttons);
+        panel.Setup();
+        panel.gameObject.SetActive(false);
+        panel.gameObject.SetActive(true);
+        ShowPanel(panel);
 
-        GameObject player = new GameObject("Player");
-        player.tag = "Player";
-        Rigidbody body = player.AddComponent<Rigidbody>();
-        player.AddComponent<Collider>();
-        player.AddComponent<PlayerController>();
-        GameObject controlsObject = Inactive("GameControls");
-        GameControls controls = controlsObject.AddComponent<GameControls>();
-        tk2dButton right = ControlButton(controls, "m_rightButton", "right");
-        ControlButton(controls, "m_leftButton", "left");
-        tk2dButton jump = ControlButton(controls, "m_jumpButton", "jump");
-        controlsObject.SetActive(true);
+        PlayerController player = BuildPlayer();
+        GameControls controls = BuildControls();
         Engine.Frame(Frame);
         Debug.Log("-- Right held for 1 s");
+        tk2dButton right = controls.transform.FindChild("m_rightButton").GetComponent<tk2dButton>();
         right.TouchDown();
         Engine.Run(1, Frame);
         right.TouchUp();
         Engine.Frame(Frame);
         Debug.Log("Player at " + player.transform.position);
-        jump.TouchDown();
-        jump.TouchUp();
-        Debug.Log("Jump: player velocity " + body.velocity);
+        controls.transform.FindChild("m_jumpButton").GetComponent<tk2dButton>().TouchDown();
+        Debug.Log("Jump: player velocity " + player.rigidbody.velocity);
         controls.Disable();
-        Debug.Log("Controls disabled: shown " + controlsObject.activeSelf);
+        Debug.Log("Controls disabled: shown " + controls.gameObject.activeSelf);
         controls.Enable();
-        Debug.Log("Controls enabled: shown " + controlsObject.activeSelf);
+        Debug.Log("Controls enabled: shown " + controls.gameObject.activeSelf);
 
         Debug.Log("-- The player lands on a bumper");
-        GameObject bumperObject = Inactive("Bumper");
-        BumperBlock bumper = bumperObject.AddComponent<BumperBlock>();
-        bumper.m_boingAudio = new AudioClip { name = "boing" };
-        Transform pad = Child(bumperObject, "Mechanism");
-        pad.localScale = new Vector3(1, 0, 1);
-        Engine.Wire(bumper, "m_mechanism", pad.gameObject);
-        bumperObject.SetActive(true);
+        BumperBlock bumper = BuildBumper();
         float time = 0;
         foreach(float wait in new float[] { 0.5f, 1, 0.5f }) {
-            body.velocity = new Vector3(0, -5, 0);
-            bumperObject.SendMessage("OnCollisionEnter", new Collision(player.GetComponent<Collider>()));
-            Debug.Log("Hit at " + time + " s: player velocity " + body.velocity);
+            player.rigidbody.velocity = new Vector3(0, -5, 0);
+            Collide(bumper, player);
+            Debug.Log("Hit at " + time + " s: player velocity " + player.rigidbody.velocity);
             Engine.Run(wait, Frame);
             time += wait;
-            Debug.Log("At " + time + " s: pad scale " + pad.localScale);
+            Debug.Log("At " + time + " s: pad scale " + bumper.transform.FindChild("Mechanism").localScale);
         }
 
         Debug.Log("-- The player falls in lava");
-        KillerBlock lava = new GameObject("Lava").AddComponent<KillerBlock>();
-        lava.gameObject.SendMessage("OnCollisionEnter", new Collision(player.GetComponent<Collider>()));
-        Debug.Log("Player active " + player.activeSelf + ", LavaDeath " + DataLoader.Instance.GetInt("LavaDeath", 0));
+        Collide(new GameObject("Lava").AddComponent<KillerBlock>(), player);
+        Debug.Log("Player active " + player.gameObject.activeSelf + ", LavaDeath " + DataLoader.Instance.GetInt("LavaDeath", 0));
 
         Debug.Log("== Moon level at hour " + DateTime.Now.Hour);
-        MoonLevelControl moon = Inactive("MoonLevel").AddComponent<MoonLevelControl>();
-        moon.MoonBlock = new GameObject("MoonBlock");
-        moon.MoonTutorial = Inactive("MoonTutorial");
-        moon.gameObject.SetActive(true);
+        MoonLevelControl moon = BuildMoon();
         Engine.Frame(Frame);
         Debug.Log("Moon block active " + moon.MoonBlock.activeSelf + ", tutorial shown " + moon.MoonTutorial.activeSelf);
 
         Debug.Log("== Credits");
-        new GameObject("HardwareKeyManager").AddComponent<HardwareKeyManager>();
-        GameObject credits = new GameObject("Credits");
-        credits.AddComponent<Credits>();
+        Credits credits = BuildCredits();
         Engine.Run(1, Frame);
         Debug.Log("Credits scrolled to " + credits.transform.localPosition.y);
         Engine.SetMouse(true, new Vector3(0, 100, 0));
@@ -161,7 +108,7 @@ public static class Example {
             Engine.Frame(Frame);
         }
         Debug.Log("Level to load: " + Playmaker2ScriptGlobals.GameManager.FsmVariables.GetFsmString("LevelToLoad").Value);
-        credits.SetActive(false);
+        credits.gameObject.SetActive(false);
 
         Debug.Log("== Analytics");
         Playmaker2ScriptGlobals.GlobalVariables.GetFsmString("CurrentLevel").Value = "Level_07";
@@ -172,6 +119,123 @@ public static class Example {
         DataLoader.Instance.SetBool("Level_07_Complete", true);
         Debug.Log("-- Level_07_Complete stored");
         FlurryPlaymakerBridge.LogEvent(FlurryPlaymakerBridge.FlurryEvent.LevelComplete);
+    }
+
+    /// <summary>
+    /// What every scene finds loaded: the DataLoader and the PlayMaker managers.
+    /// </summary>
+    public static void Boot() {
+        new GameObject("DataLoader").AddComponent<DataLoader>();
+        Manager("GameManager");
+        Manager("MenuManager");
+        Manager("MusicManager");
+    }
+
+    public static PlayMakerFSM Manager(string name) {
+        GameObject o = new GameObject(name);
+        FsmVariables.GlobalVariables.GetFsmGameObject(name).Value = o;
+        return o.AddComponent<PlayMakerFSM>();
+    }
+
+    public static Clock BuildClock() {
+        GameObject o = Inactive("Clock");
+        o.AddComponent<AudioSource>().Play();
+        Clock clock = o.AddComponent<Clock>();
+        Engine.Wire(clock, "m_hoursArm", Child(o, "HoursArm"));
+        Engine.Wire(clock, "m_minutesArm", Child(o, "MinutesArm"));
+        Engine.Wire(clock, "m_pendulum", Child(o, "Pendulum").gameObject);
+        return clock;
+    }
+
+    public static float Arm(Clock clock, string arm) {
+        return clock.transform.FindChild(arm).localRotation.eulerAngles.z;
+    }
+
+    public static void Configurator(int red, int blue, int green, int purple) {
+        GameObject o = new GameObject("LevelConfigurator");
+        o.tag = "LevelConfigurator";
+        FsmVariables level = o.AddComponent<PlayMakerFSM>().FsmVariables;
+        level.GetFsmInt("Red").Value = red;
+        level.GetFsmInt("Blue").Value = blue;
+        level.GetFsmInt("Green").Value = green;
+        level.GetFsmInt("Purple").Value = purple;
+    }
+
+    /// <summary>
+    /// The colour panel, inactive as in a loading scene: each button a child with its sprite and a
+    /// hidden "Patch", counted under its own name.
+    /// </summary>
+    public static ColorInterface BuildPanel() {
+        GameObject panel = Inactive("ColorInterface");
+        ColorInterface colorInterface = panel.AddComponent<ColorInterface>();
+        colorInterface.ButtonSound = new AudioClip { name = "click" };
+        colorInterface.ErrorSound = new AudioClip { name = "error" };
+        foreach(string field in PanelButtons) {
+            Transform button = Child(panel, field);
+            button.gameObject.AddComponent<tk2dSprite>();
+            button.gameObject.AddComponent<tk2dButton>().messageParameter = field.Substring(2);
+            Child(button.gameObject, "Patch").gameObject.SetActive(false);
+            Engine.Wire(colorInterface, field, button.GetComponent<tk2dButton>());
+        }
+        return colorInterface;
+    }
+
+    public static tk2dButton Button(Component parent, string name) {
+        return parent.transform.FindChild(name).GetComponent<tk2dButton>();
+    }
+
+    public static PlayerController BuildPlayer() {
+        GameObject o = new GameObject("Player");
+        o.tag = "Player";
+        o.AddComponent<Rigidbody>();
+        o.AddComponent<Collider>();
+        return o.AddComponent<PlayerController>();
+    }
+
+    public static GameControls BuildControls() {
+        GameObject o = Inactive("GameControls");
+        GameControls controls = o.AddComponent<GameControls>();
+        foreach(string direction in new string[] { "left", "right", "jump" }) {
+            string field = "m_" + direction + "Button";
+            tk2dButton button = Child(o, field).gameObject.AddComponent<tk2dButton>();
+            button.messageName = direction;
+            Engine.Wire(controls, field, button);
+        }
+        o.SetActive(true);
+        return controls;
+    }
+
+    public static BumperBlock BuildBumper() {
+        GameObject o = Inactive("Bumper");
+        BumperBlock bumper = o.AddComponent<BumperBlock>();
+        bumper.m_boingAudio = new AudioClip { name = "boing" };
+        Transform pad = Child(o, "Mechanism");
+        pad.localScale = new Vector3(1, 0, 1);
+        Engine.Wire(bumper, "m_mechanism", pad.gameObject);
+        o.SetActive(true);
+        return bumper;
+    }
+
+    public static void Collide(Component block, PlayerController player) {
+        block.gameObject.SendMessage("OnCollisionEnter", new Collision(player.GetComponent<Collider>()));
+    }
+
+    public static MoonLevelControl BuildMoon() {
+        MoonLevelControl moon = new GameObject("MoonLevel").AddComponent<MoonLevelControl>();
+        moon.MoonBlock = new GameObject("MoonBlock");
+        moon.MoonTutorial = Inactive("MoonTutorial");
+        return moon;
+    }
+
+    public static Credits BuildCredits() {
+        new GameObject("HardwareKeyManager").AddComponent<HardwareKeyManager>();
+        return new GameObject("Credits").AddComponent<Credits>();
+    }
+
+    public static void Press(tk2dButton button) {
+        button.TouchDown();
+        Engine.Frame(Frame);
+        button.TouchUp();
     }
 
     static GameObject Inactive(string name) {
@@ -186,28 +250,9 @@ public static class Example {
         return child;
     }
 
-    static PlayMakerFSM Manager(string name) {
-        GameObject o = new GameObject(name);
-        FsmVariables.GlobalVariables.GetFsmGameObject(name).Value = o;
-        return o.AddComponent<PlayMakerFSM>();
-    }
-
-    static tk2dButton ControlButton(GameControls controls, string field, string messageName) {
-        tk2dButton button = new GameObject(field).AddComponent<tk2dButton>();
-        button.messageName = messageName;
-        Engine.Wire(controls, field, button);
-        return button;
-    }
-
-    static void Press(tk2dButton button) {
-        button.TouchDown();
-        Engine.Frame(Frame);
-        button.TouchUp();
-    }
-
-    static void ShowPanel(GameObject panel, string[] buttons) {
-        Debug.Log("Panel shown " + panel.activeSelf + ":");
-        foreach(string field in buttons) {
+    static void ShowPanel(ColorInterface panel) {
+        Debug.Log("Panel shown " + panel.gameObject.activeSelf + ":");
+        foreach(string field in PanelButtons) {
             Transform button = panel.transform.FindChild(field);
             Debug.Log("  " + field + ": sprite " + button.GetComponent<tk2dSprite>().spriteName + ", message \"" + button.GetComponent<tk2dButton>().messageName + "\"" + (button.FindChild("Patch").gameObject.activeSelf ? ", patch" : ""));
         }
