@@ -39,10 +39,10 @@ public static class Example {
         Manager("ActiveColorableBlock").gameObject.name = "RedBlock";
         Debug.Log("-- The MenuManager shows the panel; a press on red up");
         Playmaker2ScriptGlobals.GlobalVariables.GetFsmGameObject("ColorInterface").Value.SetActive(true);
-        Press(Button(panel, "m_redUp"));
+        Hold(Button(panel, "m_redUp"), Frame);
         Debug.Log("DoneMoves " + Playmaker2ScriptGlobals.GlobalVariables.GetFsmInt("DoneMoves").Value + ", presses of redUp " + DataLoader.Instance.GetInt("redUp", 0));
         Debug.Log("-- A press on locked blue left");
-        Press(Button(panel, "m_blueLeft"));
+        Hold(Button(panel, "m_blueLeft"), Frame);
         Debug.Log("DoneMoves " + Playmaker2ScriptGlobals.GlobalVariables.GetFsmInt("DoneMoves").Value);
         Debug.Log("-- Key C, then Setup() and the next show");
         Engine.PressKey(KeyCode.C);
@@ -56,13 +56,10 @@ public static class Example {
         GameControls controls = BuildControls();
         Engine.Frame(Frame);
         Debug.Log("-- Right held for 1 s");
-        tk2dButton right = controls.transform.FindChild("m_rightButton").GetComponent<tk2dButton>();
-        right.TouchDown();
-        Engine.Run(1, Frame);
-        right.TouchUp();
+        Hold(Button(controls, "m_rightButton"), 1);
         Engine.Frame(Frame);
         Debug.Log("Player at " + player.transform.position);
-        controls.transform.FindChild("m_jumpButton").GetComponent<tk2dButton>().TouchDown();
+        Button(controls, "m_jumpButton").TouchDown();
         Debug.Log("Jump: player velocity " + player.rigidbody.velocity);
         controls.Disable();
         Debug.Log("Controls disabled: shown " + controls.gameObject.activeSelf);
@@ -232,9 +229,12 @@ public static class Example {
         return new GameObject("Credits").AddComponent<Credits>();
     }
 
-    public static void Press(tk2dButton button) {
+    /// <summary>
+    /// A touch held for the given seconds, then released.
+    /// </summary>
+    public static void Hold(tk2dButton button, float seconds) {
         button.TouchDown();
-        Engine.Frame(Frame);
+        Engine.Run(seconds, Frame);
         button.TouchUp();
     }
 

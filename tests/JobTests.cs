@@ -111,22 +111,22 @@ public class JobTests {
         ColorInterface.ColorActivated count = delegate { raised++; };
         ColorInterface.onColorActivated += count;
 
-        Example.Press(Example.Button(panel, "m_redDown"));
+        Example.Hold(Example.Button(panel, "m_redDown"), Frame);
         Assert.Equal(new[] { "evt_hide_color_interface" }, Playmaker2ScriptGlobals.MenuManager.receivedEvents);
         Assert.Equal(new[] { "evt_movedown" }, block.receivedEvents);
         Assert.Equal(1, Globals.GetFsmInt("DoneMoves").Value);
         Assert.Equal(1, DataLoader.Instance.GetInt("redDown", 0));
         Assert.Equal(1, raised);
 
-        Example.Press(Example.Button(panel, "m_blueLeft"));
-        Example.Press(Example.Button(panel, "m_greenCW"));
+        Example.Hold(Example.Button(panel, "m_blueLeft"), Frame);
+        Example.Hold(Example.Button(panel, "m_greenCW"), Frame);
         Assert.Single(block.receivedEvents);
         Assert.Single(Playmaker2ScriptGlobals.MenuManager.receivedEvents);
         Assert.Equal(1, Globals.GetFsmInt("DoneMoves").Value);
         Assert.Equal(1, raised);
 
         Globals.GetFsmGameObject("ActiveColorableBlock").Value = null;
-        Example.Press(Example.Button(panel, "m_redUp"));
+        Example.Hold(Example.Button(panel, "m_redUp"), Frame);
         Assert.Equal(2, Globals.GetFsmInt("DoneMoves").Value);
         ColorInterface.onColorActivated -= count;
     }
@@ -153,16 +153,10 @@ public class JobTests {
         PlayerController player = Example.BuildPlayer();
         GameControls controls = Example.BuildControls();
         Engine.Frame(Frame);
-        tk2dButton right = Example.Button(controls, "m_rightButton");
-        right.TouchDown();
-        Engine.Run(1, Frame);
-        right.TouchUp();
+        Example.Hold(Example.Button(controls, "m_rightButton"), 1);
         Engine.Frame(Frame);
         Assert.Equal(7, player.transform.position.x, 3);
-        tk2dButton left = Example.Button(controls, "m_leftButton");
-        left.TouchDown();
-        Engine.Run(0.5f, Frame);
-        left.TouchUp();
+        Example.Hold(Example.Button(controls, "m_leftButton"), 0.5f);
         Engine.Frame(Frame);
         Assert.Equal(3.5f, player.transform.position.x, 3);
 
