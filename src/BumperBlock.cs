@@ -45,10 +45,10 @@ public class BumperBlock : MonoBehaviour {
         if(activated) {
             return;
         }
-        activated = true;
 
         if (c.collider.tag.Equals("Player")) {
-            AudioSource.PlayClipAtPoint(m_boingAudio, Vector3.zero);
+            activated = true;
+            AudioSource.PlayClipAtPoint(m_boingAudio, transform.position);
             // Velocity is zeroed first so the bounce does not depend on how fast the player
             // landed.
             c.rigidbody.velocity = Vector3.zero;
