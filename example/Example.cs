@@ -213,8 +213,8 @@ public static class Example {
         return bumper;
     }
 
-    public static void Collide(Component block, PlayerController player) {
-        block.gameObject.SendMessage("OnCollisionEnter", new Collision(player.GetComponent<Collider>()));
+    public static void Collide(Component block, Component other) {
+        block.gameObject.SendMessage("OnCollisionEnter", new Collision(other.GetComponent<Collider>()));
     }
 
     public static MoonLevelControl BuildMoon() {

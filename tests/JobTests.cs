@@ -172,7 +172,7 @@ public class JobTests {
     public void BumperBouncesAndIgnoresHitsUntilRetracted() {
         PlayerController player = Example.BuildPlayer();
         BumperBlock bumper = Example.BuildBumper();
-        bumper.gameObject.SendMessage("OnCollisionEnter", new Collision(new GameObject("Crate").AddComponent<Collider>()));
+        Example.Collide(bumper, new GameObject("Crate").AddComponent<Collider>());
         Transform pad = bumper.transform.FindChild("Mechanism");
         float[] velocities = new float[3];
         float[] scales = new float[3];
